@@ -12,9 +12,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-var easy = Asset<DifficultySetting>("Easy");
-var normal = Asset<DifficultySetting>("Normal");
-var hard = Asset<DifficultySetting>("Hard");
+var (easy, normal, hard) = (Asset<DifficultySetting>("Easy"), Asset<DifficultySetting>("Normal"), Asset<DifficultySetting>("Hard"));
 var all = Asset<DifficultySettingsList>("AllDifficulties").With("_value", new List<DifficultySetting> { easy, normal, hard });
 var unlocked = Asset<DifficultySettingsList>("UnlockedDifficulties").With("_value", new List<DifficultySetting> { easy, normal });
 var selected = Asset<DifficultySettingReference>("SelectedDifficulty");
@@ -36,64 +34,54 @@ hud.AddComponent<AlertLevelView>().With("_context", context).With("_elements", n
 });
 hud.SetActive(true);
 PrintHud("enabled");
-context.Add(2);
-PrintHud("Add(2)");
-context.Add(2);
-PrintHud("Add(2)");
+context.Add(4);
+PrintHud("Add(4)");
 Console.WriteLine($"TryLevelUp: {context.TryLevelUp()}");
 PrintHud("after level up");
-context.Remove(5);
-PrintHud("Remove(5)");
 
 Console.WriteLine("== Difficulty carousel");
 var carousel = new GameObject("DifficultyCarousel");
-var previous = carousel.AddComponent<LButton>();
-var next = carousel.AddComponent<LButton>();
-var canValidate = carousel.AddComponent<BoolTarget>();
+var (previous, next, canValidate) = (carousel.AddComponent<LButton>(), carousel.AddComponent<LButton>(), carousel.AddComponent<BoolTarget>());
 carousel.AddComponent<DifficultyCarousel>().With("_availableDifficulties", all).With("_unlockedDifficulties", unlocked)
     .With("_selected", selected).With("_canValidate", canValidate).With("_prevKit", previous).With("_nextKit", next);
 carousel.SetActive(true);
 PrintCarousel("Awake");
-foreach (var (button, label) in new[] { (next, "next"), (next, "next"), (next, "next"), (previous, "previous") })
+foreach (var button in new[] { next, next, next, previous })
 {
     button.OnPointerClick(new PointerEventData());
-    PrintCarousel($"click {label}");
+    PrintCarousel(button == next ? "click next" : "click previous");
 }
 
 Console.WriteLine("== Difficulty selector");
-var wins = Asset<Statistic>("Wins");
 var stats = Asset<DifficultyStatTable>("DifficultyStatTable");
-stats.Deserialize("{\"entries\":[{\"item\":\"Easy\",\"statistic\":\"Wins\",\"value\":4},{\"item\":\"Normal\",\"statistic\":\"Wins\",\"value\":1}]}");
+stats.Deserialize("{\"entries\":[{\"item\":\"Normal\",\"statistic\":\"Wins\",\"value\":4}]}");
 var texts = Asset<DifficultyLocalizedTextTable>("DifficultyTexts").With("_list", all);
-JsonUtility.FromJsonOverwrite("{\"_texts\":[{\"entries\":[{\"language\":\"en\",\"text\":\"For a first war\"}]},{\"entries\":[{\"language\":\"en\",\"text\":\"The arcade war\"}]}]}", texts);
+JsonUtility.FromJsonOverwrite("{\"_texts\":[{\"entries\":[{\"language\":\"en\",\"text\":\"For a first war\"}]}]}", texts);
 var prefab = new GameObject("DifficultySelectorItem");
-var completions = prefab.AddComponent<IntTarget>();
-var index = prefab.AddComponent<IntTarget>();
-var description = prefab.AddComponent<LocalizeStringValueTarget>();
+var (completions, index, description) = (prefab.AddComponent<IntTarget>(), prefab.AddComponent<IntTarget>(), prefab.AddComponent<LocalizeStringValueTarget>());
 var ui = prefab.AddComponent<DifficultySettingUi>().With("_elements", new List<DifficultySettingUiElement>
 {
-    prefab.AddComponent<DifficultyCompletionsView>().With("_table", stats).With("_statistic", wins).With("_target", completions),
+    prefab.AddComponent<DifficultyCompletionsView>().With("_table", stats).With("_statistic", Asset<Statistic>("Wins")).With("_target", completions),
     prefab.AddComponent<DifficultyIndexView>().With("_allDifficulties", all).With("_indexOffset", 1).With("_target", index),
     prefab.AddComponent<DifficultyTextView>().With("_table", texts).With("_target", description),
 });
 var selector = new GameObject("DifficultySelector").AddComponent<DifficultySelector>()
     .With("_pooler._prefab", prefab.AddComponent<DifficultySelectorItem>().With("_ui", ui)).With("_selected", selected).With("_list", all);
 selector.gameObject.SetActive(true);
-var items = selector.Read<List<DifficultySelectorItem>>("_items");
-foreach (var item in items)
+foreach (var item in selector.Read<List<DifficultySelectorItem>>("_items"))
 {
     var targets = item.gameObject.GetComponents<IntTarget>();
-    var itemText = item.gameObject.GetComponents<LocalizeStringValueTarget>()[0].Value?.GetLocalizedString() ?? "(no text)";
-    Console.WriteLine($"{item.gameObject.name} {item.Read<DifficultySetting>("_item").DisplayName}: #{targets[1].Value}, {targets[0].Value} wins, {itemText}");
+    var itemText = item.gameObject.GetComponents<LocalizeStringValueTarget>()[0].Value?.GetLocalizedString();
+    Console.WriteLine($"{item.Read<DifficultySetting>("_item").DisplayName}: #{targets[1].Value}, {targets[0].Value} wins, text: {itemText}");
+    item.OnPointerClick(new PointerEventData());
+    Console.WriteLine($"  clicked: selected {selected.Object}");
 }
-items[0].OnPointerClick(new PointerEventData());
-Console.WriteLine($"click {items[0].Read<DifficultySetting>("_item")}: selected {selected.Object}");
 
 void PrintHud(string step) => Console.WriteLine(
     $"{step}: level {text.text}, points [{string.Concat(points.ConvertAll(p => p.gameObject.activeSelf ? "o" : "."))}], bar at 3 full: {bar.Value}");
 
 void PrintCarousel(string step) => Console.WriteLine(
-    $"{step}: selected {selected.Object}, previous {(previous.Interactable ? "on" : "off")}, next {(next.Interactable ? "on" : "off")}, can validate: {canValidate.Value}");
+    $"{step}: selected {selected.Object}, previous on: {previous.Interactable}, next on: {next.Interactable}, can validate: {canValidate.Value}");
 
 static T Asset<T>(string name) where T : ScriptableObject, new()
 {
