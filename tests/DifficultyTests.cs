@@ -28,7 +28,7 @@ public class DifficultyTests
         _selected.SetObject(selected);
         var carousel = new GameObject("Carousel");
         var (previous, next, canValidate) = (carousel.AddComponent<LButton>(), carousel.AddComponent<LButton>(), carousel.AddComponent<BoolTarget>());
-        carousel.AddComponent<DifficultyCarousel>().With("_availableDifficulties", List(_easy, _normal)).With("_unlockedDifficulties", List(_easy))
+        carousel.AddComponent<DifficultyCarousel>().With("_availableDifficulties", _all).With("_unlockedDifficulties", List(_easy, _normal))
             .With("_selected", _selected).With("_canValidate", canValidate).With("_prevKit", previous).With("_nextKit", next);
         carousel.SetActive(true);
         return (previous, next, canValidate);
@@ -40,20 +40,21 @@ public class DifficultyTests
         var (previous, next, canValidate) = Carousel(null);
         Assert.Equal((_easy, false, true, true), (_selected.Object, previous.Interactable, next.Interactable, canValidate.Value));
         next.OnPointerClick(null);
-        Assert.Equal((_normal, true, false, false), (_selected.Object, previous.Interactable, next.Interactable, canValidate.Value));
         next.OnPointerClick(null);
-        Assert.Same(_normal, _selected.Object);
+        Assert.Equal((_hard, true, false, false), (_selected.Object, previous.Interactable, next.Interactable, canValidate.Value));
+        next.OnPointerClick(null);
+        Assert.Same(_hard, _selected.Object);
         previous.OnPointerClick(null);
-        Assert.Same(_easy, _selected.Object);
+        Assert.Same(_normal, _selected.Object);
     }
 
     [Fact]
     public void CarouselKeepsAnAvailableSelectionElseTakesTheLastUnlocked()
     {
-        Carousel(_normal);
-        Assert.Same(_normal, _selected.Object);
         Carousel(_hard);
-        Assert.Same(_easy, _selected.Object);
+        Assert.Same(_hard, _selected.Object);
+        Carousel(Asset<DifficultySetting>("Extreme"));
+        Assert.Same(_normal, _selected.Object);
     }
 
     [Fact]
@@ -66,9 +67,11 @@ public class DifficultyTests
         var selector = new GameObject("Selector").AddComponent<DifficultySelector>()
             .With("_pooler._prefab", prefab.AddComponent<DifficultySelectorItem>().With("_ui", ui)).With("_selected", _selected).With("_list", _all);
         selector.gameObject.SetActive(true);
-        selector.gameObject.SetActive(false);
-        selector.gameObject.SetActive(true);
         var items = selector.Read<List<DifficultySelectorItem>>("_items");
+        var first = items[0];
+        selector.gameObject.SetActive(false);
+        Assert.False(first.gameObject.activeSelf);
+        selector.gameObject.SetActive(true);
         Assert.Equal(new[] { 0, 1, 2 }, items.ConvertAll(item => item.gameObject.GetComponents<IntTarget>()[0].Value));
         items[2].OnPointerClick(null);
         Assert.Same(_hard, _selected.Object);
