@@ -65,7 +65,7 @@ namespace UnityEngine
                 var type = field.FieldType;
                 if ((field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsDefined(typeof(NonSerializedAttribute))
                     && field.GetValue(target) == null && type != typeof(string) && !type.IsSubclassOf(typeof(Object))
-                    && type.Attributes.HasFlag(TypeAttributes.Serializable))
+                    && type.IsDefined(typeof(SerializableAttribute), false))
                     field.SetValue(target, Fill(type.IsGenericType ? Activator.CreateInstance(type) : RuntimeHelpers.GetUninitializedObject(type)));
             }
             return target;
