@@ -136,9 +136,9 @@ namespace Rentetor.MetalSlug.Difficulty
         private void Cycle(bool next)
         {
             var selected = _selected.Object;
-            var newKitSelected = _availableDifficulties.GetValue.Cycle(selected, !next);
-            if (selected == newKitSelected) return;
-            _selected.SetObject(newKitSelected);
+            var newSelected = _availableDifficulties.GetValue.Cycle(selected, !next);
+            if (selected == newSelected) return;
+            _selected.SetObject(newSelected);
             SetUp();
         }
         
